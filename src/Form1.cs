@@ -137,6 +137,8 @@ namespace gsr2
         private System.Timers.Timer t1 = new System.Timers.Timer(5);
         private System.Timers.Timer t2 = new System.Timers.Timer(5);
         private System.Timers.Timer t3 = new System.Timers.Timer(1000);
+        // t4 shows "Scanning ...." on the date label once the service reports a device change.
+        private System.Windows.Forms.Timer t4 = new System.Windows.Forms.Timer() { Interval = 1000 };
 
         // components
         private const int ALT = 0x0020;
@@ -245,9 +247,11 @@ namespace gsr2
                     t1.Elapsed += new ElapsedEventHandler(t1_TimeUp);
                     t2.Elapsed += new ElapsedEventHandler(t2_TimeUp);
                     t3.Elapsed += new ElapsedEventHandler(t3_Timeup);
-                    // Only t3 runs continuously. t1 and t2 are started one run at a time by the
+                    // Only t3 and t4 run continuously. t1 and t2 are started one run at a time by the
                     // slider and the arrows.
                     t3.Enabled = true;
+                    t4.Tick += new EventHandler(t4_TimeUp);
+                    t4.Enabled = true;
                     if (this.numofbkup == 0)
                     {
                         Program.outLog.wrLog("No any backup has been found.", true);
@@ -2377,6 +2381,7 @@ namespace gsr2
                         if (remain1 == "DEVCHG")
                         {
                             Program.outLog.wrLog("scanning ... ",false);
+                            Program.bScan = true;
                         }
 
                         // if function does not need response sent response anytime.
