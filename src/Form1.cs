@@ -218,6 +218,10 @@ namespace gsr2
                 // The process name is matched without ".exe". Without that process the slider and
                 // arrows stay disabled and only live drives are browsed.
                 Process[] rpmdaemon = Process.GetProcessesByName("RPMDaemon");
+                // Records the designer layout before any resize, as the baselines for
+                // panel1_SizeChanged, and sets the "Now" label, with or without the service.
+                GetDistance();
+                GetLCID();
                 if (rpmdaemon.Length < 1)
                 {
                     Program.outLog.wrLog("RPMDaemon.exe is not running.", true);
@@ -228,10 +232,6 @@ namespace gsr2
                 }
                 else
                 {
-                    // Records the designer layout before any resize, as the baselines for
-                    // panel1_SizeChanged.
-                    GetDistance();
-
                     #region get volumn
                     @out = BCLSystemIOPipeClient("GETADRV\0");
                     // The reply is a drive bitmask (see GetAllOfBkupVolm); int.Parse needs a plain
@@ -243,7 +243,6 @@ namespace gsr2
                     #region Set component environment
 
                     InitReg(numofbkup);
-                    GetLCID();
                     t1.Elapsed += new ElapsedEventHandler(t1_TimeUp);
                     t2.Elapsed += new ElapsedEventHandler(t2_TimeUp);
                     t3.Elapsed += new ElapsedEventHandler(t3_Timeup);
@@ -1436,11 +1435,11 @@ namespace gsr2
 
         private void tsmi_Paste_Click(object sender, EventArgs e)
         {
-            IDataObject dataObj = Clipboard.GetDataObject();
-            if (!dataObj.GetDataPresent(DataFormats.FileDrop))
+            if (!Clipboard.ContainsFileDropList())
                 return;
 
-            string[] Files = (string[])dataObj.GetData(DataFormats.FileDrop);
+            // Reads the list in the form that Copy's SetFileDropList gives back.
+            System.Collections.Specialized.StringCollection Files = Clipboard.GetFileDropList();
             foreach (string src in Files)
             {
                 string des = null;
@@ -1860,8 +1859,9 @@ namespace gsr2
 
             // paste detext if clipboard contains any data
             IDataObject dataObj = Clipboard.GetDataObject();
-            // Paste is offered only for file-drop data, the only kind tsmi_Paste_Click accepts.
-            if (!dataObj.GetDataPresent(DataFormats.FileDrop))
+            // Paste is offered only for file-drop data, the only kind tsmi_Paste_Click accepts. An
+            // empty clipboard may give no data object at all.
+            if (dataObj == null || !dataObj.GetDataPresent(DataFormats.FileDrop))
             {
                 tsmi_Paste.Enabled = false;
             }
