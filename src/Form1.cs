@@ -379,8 +379,9 @@ namespace gsr2
                     {
                         if (node.Text == listView1.SelectedItems[0].Text)
                         {
-                            // curPath grows by one folder: "C:\" plus "Data" gives "C:\Data\".
-                            if (curPath != null)
+                            // curPath grows by one folder: "C:\" plus "Data" gives "C:\Data\". A drive
+                            // opened from My Computer starts it anew.
+                            if (curPath != null && selectedNode.SelectedImageIndex != 0)
                                 curPath = curPath + node.Text + "\\";
                             else
                                 curPath = node.Text + "\\";

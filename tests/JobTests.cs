@@ -58,6 +58,12 @@ namespace gsr2.Tests
             Assert.AreEqual("a", Tree.SelectedNode.Text);
             CollectionAssert.AreEqual(new[] { "in.txt" }, ListNames());
             Assert.AreEqual(WinPath(root) + "\\a\\", Get<string>(form, "curPath"));
+
+            // Back at My Computer, a drive opens at its own root, not below the last folder.
+            Click(Tree.Nodes[0]);
+            SelectItems("/.");
+            Call(form, "listView1_MouseDoubleClick", List, new MouseEventArgs(MouseButtons.Left, 2, 0, 0, 0));
+            Assert.AreEqual("/.\\", Get<string>(form, "curPath"));
         }
 
         [Test]
