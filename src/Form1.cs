@@ -234,9 +234,10 @@ namespace gsr2
                 {
                     #region get volumn
                     @out = BCLSystemIOPipeClient("GETADRV\0");
-                    // The reply is a drive bitmask (see GetAllOfBkupVolm); int.Parse needs a plain
-                    // decimal number.
-                    uHdMaskBit = int.Parse(@out);
+                    // The reply is a drive bitmask (see GetAllOfBkupVolm) as a plain decimal number.
+                    // An empty reply, when the pipe was not ready in time, leaves the mask 0: no
+                    // backups.
+                    int.TryParse(@out, out uHdMaskBit);
                     numofbkup = GetAllOfBkupVolm(uHdMaskBit);
                     #endregion
 
@@ -623,9 +624,10 @@ namespace gsr2
                 task = "MOUNT -id:" + lstSSInfo[trackVal - 1].SnapshotID + " -backupTarget:" + lstSSInfo[trackVal - 1].RootPath + " -machine:" + _ComputerName + "\0";
                 NewDir = BCLSystemIOPipeClient(task);
                 Program.outLog.wrLog("Mount path: " + NewDir, true);
-                // A reply starting with "err", in any case, is a mount failure and is shown as is.
-                // Any other reply is the folder where the snapshot was mounted.
-                if (NewDir.Substring(0, 3).ToLower() == "err")
+                // A reply starting with "err", in any case, is a mount failure and is shown as is, and
+                // so is one too short to be a folder, such as the empty reply of a timeout. Any
+                // other reply is the folder where the snapshot was mounted.
+                if (NewDir.Length < 3 || NewDir.Substring(0, 3).ToLower() == "err")
                 {
                     MessageBox.Show(NewDir, "Mount fail", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
@@ -721,7 +723,9 @@ namespace gsr2
                             }
                         }
 
-                        if (!bFound)
+                        // A drive with no media has no folder to watch and waits for its own
+                        // arrival.
+                        if (!bFound && di.IsReady)
                         {
                             if (di.DriveType == DriveType.Fixed || di.DriveType == DriveType.Removable)
                             {
@@ -789,6 +793,12 @@ namespace gsr2
                             if (!bFound)
                             {
                                 node.Remove();
+                                // Its watcher goes too, so the drive is added again when it returns.
+                                foreach (WatcherObj gone in Program.WatchObj_List.FindAll(w => w.Drive == node.Text))
+                                {
+                                    gone.chgWatcher.Dispose();
+                                    Program.WatchObj_List.Remove(gone);
+                                }
                                 // The list shows drives only while the root is selected, so only
                                 // then is an item removed.
                                 if (selectedNode.FullPath == treeView1.Nodes[0].FullPath)
@@ -1167,7 +1177,8 @@ namespace gsr2
                                     break;
                             }
                         }
-                        catch (IOException se)
+                        // A folder that takes no writes fails each file alone, like any other I/O error.
+                        catch (Exception se) when (se is IOException || se is UnauthorizedAccessException)
                         {
                             MessageBox.Show(this, "Failed to perform the specified operation:\n\n" + se.Message, "File operation failed",
                                 MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -1355,7 +1366,8 @@ namespace gsr2
                                     break;
                             }
                         }
-                        catch (IOException se)
+                        // A folder that takes no writes fails each file alone, like any other I/O error.
+                        catch (Exception se) when (se is IOException || se is UnauthorizedAccessException)
                         {
                             Program.outLog.wrLog("[ex009]: " + se.Message, true); 
                         }
@@ -1436,7 +1448,8 @@ namespace gsr2
 
         private void tsmi_Paste_Click(object sender, EventArgs e)
         {
-            if (!Clipboard.ContainsFileDropList())
+            // My Computer is no folder: curPath is unset at start, or left from the last folder.
+            if (!Clipboard.ContainsFileDropList() || selectedNode.Text == "My Computer")
                 return;
 
             // Reads the list in the form that Copy's SetFileDropList gives back.
@@ -1975,6 +1988,10 @@ namespace gsr2
                 switch (int.Parse(drv["DriveType"].ToString()))
                 {
                     case Removable:
+                        // A drive with no media, such as an empty card reader slot, has no folder
+                        // to watch. It is added as it arrives, when media is inserted.
+                        if (!new DriveInfo(drv["Name"].ToString()).IsReady)
+                            continue;
                         nImage = 1;
                         nSelImage = 1;
                         if (bExpand == true)
@@ -2263,20 +2280,11 @@ namespace gsr2
                             DateTime cDate = fi.CreationTime;
                             DateTime mDate = fi.LastWriteTime;
 
-                            // Below, times outside daylight saving are shown one hour later than
-                            // stored, and times inside it are shown as stored.
+                            // Both times are local already, with daylight saving as it was on
+                            // their date, and are shown as they are.
                             modItem[0] = Path.GetFileName(fname);
-
-                            // adding one hour if day lght saving time
-                            if (TimeZone.CurrentTimeZone.IsDaylightSavingTime(cDate) == false)
-                                modItem[1] = formatDate(cDate.AddHours(1));
-                            else
-                                modItem[1] = formatDate(cDate);
-
-                            if (TimeZone.CurrentTimeZone.IsDaylightSavingTime(mDate) == false)
-                                modItem[2] = formatDate(mDate.AddHours(1));
-                            else
-                                modItem[2] = formatDate(mDate);
+                            modItem[1] = formatDate(cDate);
+                            modItem[2] = formatDate(mDate);
 
                             modItem[3] = formatSize(lSize);
                             ListViewItem li = new ListViewItem(modItem);
@@ -2333,11 +2341,12 @@ namespace gsr2
         {
             SHFILEINFO shfi = new SHFILEINFO();
             uint flags = 0;
-            flags = SHGFI_ICON | SHGFI_SMALLICON;
+            flags = SHGFI_SYSICONINDEX | SHGFI_SMALLICON;
 
             SHGetFileInfo(filename, 0, ref shfi,
                 (uint)Marshal.SizeOf(shfi), flags);
-            // Only iIcon, the index into the system image list, is used.
+            // Only iIcon, the index into the system image list, is used. SHGFI_SYSICONINDEX gives
+            // it without making an icon handle that would have to be destroyed.
             return (int)shfi.iIcon;
         }
         #endregion
@@ -2554,6 +2563,10 @@ namespace gsr2
                         // as the snapshot list of the volume just queried.
                         resp = GetDataFromMapFile();
                         Program.outLog.wrLog("Backup Data: " + resp,false);
+                        // An unreadable mapping has shown its message already and, like a broken
+                        // record below, ends the scan with a return of 0.
+                        if (resp == null)
+                            return 0;
 
                         // The mapping text is a run of records "time,root,id@". For example,
                         // "<t1>,C:\,<id1>@<t2>,C:\,<id2>@" yields two entries. After each '@' the

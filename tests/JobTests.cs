@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Windows.Forms;
 using NUnit.Framework;
+using gsr2.Win32;
 
 namespace gsr2.Tests
 {
@@ -37,7 +38,7 @@ namespace gsr2.Tests
             Assert.AreEqual("f.bin", List.Items[2].Text);
             Assert.AreEqual("2 KB", List.Items[2].SubItems[3].Text);
             DateTime modified = DateTime.Parse(List.Items[2].SubItems[2].Text);
-            Assert.Less(Math.Abs((modified - File.GetLastWriteTime(Path.Combine(root, "f.bin"))).TotalMinutes), 62);
+            Assert.Less(Math.Abs((modified - File.GetLastWriteTime(Path.Combine(root, "f.bin"))).TotalMinutes), 1);
 
             TreeNode a = Child(node, "a");
             Assert.AreEqual(0, a.Nodes.Count);
@@ -98,6 +99,11 @@ namespace gsr2.Tests
             Assert.AreEqual("x", File.ReadAllText(Path.Combine(list, "x.txt")));
             CollectionAssert.Contains(ListNames(), "x.txt");
 
+            // Onto a folder that takes no writes (sysfs, even for root), each file fails alone.
+            Click(NodeFor("/sys"));
+            Call(form, "listView1_DragDrop", List, new DragEventArgs(files, 0, -10000, -10000, DragDropEffects.Copy, DragDropEffects.Copy));
+            Assert.IsFalse(File.Exists("/sys/x.txt"));
+
             // Files onto a tree node land in that folder.
             TreeNode target = Tree.SelectedNode = NodeFor(tree);
             Call(form, "treeView1_DragDrop", Tree, Drop(files, target));
@@ -125,6 +131,20 @@ namespace gsr2.Tests
             Call(form, "chgWatcher_Delete", null, new FileSystemEventArgs(WatcherChangeTypes.Deleted, "/.\\", relative));
             Assert.AreEqual(0, node.Nodes.Count);
             CollectionAssert.DoesNotContain(ListNames(), "new");
+        }
+
+        [Test]
+        public void RemovedDriveLeavesTheTreeWithItsWatcher()
+        {
+            StartForm();
+            // This machine's DriveInfo names its root "/", so the tree's drive "/." counts as pulled.
+            Message removed = Message.Create(form.Handle, (int)Msgs.WM_DEVICECHANGE, (IntPtr)DBT.DBT_DEVICEREMOVECOMPLETE, IntPtr.Zero);
+
+            Call(form, "WndProc", removed);
+
+            Assert.AreEqual(0, Tree.Nodes[0].Nodes.Count);
+            CollectionAssert.DoesNotContain(ListNames(), "/.");
+            Assert.IsFalse(Program.WatchObj_List.Exists(watcher => watcher.Drive == "/."));
         }
 
         [Test]

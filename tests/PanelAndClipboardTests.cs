@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
+using System.Diagnostics;
 using System.IO;
 using System.Windows.Forms;
 using NUnit.Framework;
@@ -19,6 +20,9 @@ namespace gsr2.Tests
             Write(to, "f.txt", "old");
             Write(Dir("to/sub"), "keep.txt", "k");
             StartForm();
+            // With My Computer selected there is no folder to paste into, at start or later.
+            Clipboard.SetFileDropList(new StringCollection { Path.Combine(from, "f.txt") });
+            Call(form, "tsmi_Paste_Click", null, EventArgs.Empty);
             Click(NodeFor(from));
             SelectItems("f.txt", "sub");
 
@@ -30,6 +34,12 @@ namespace gsr2.Tests
             Assert.AreEqual("s", File.ReadAllText(Path.Combine(to, "sub", "s.txt")));
             Assert.IsTrue(File.Exists(Path.Combine(to, "sub", "keep.txt")));
             CollectionAssert.AreEquivalent(new[] { "sub", "f.txt" }, ListNames());
+
+            Click(Tree.Nodes[0]);
+            Write(from, "g.txt", "g");
+            Clipboard.SetFileDropList(new StringCollection { Path.Combine(from, "g.txt") });
+            Call(form, "tsmi_Paste_Click", null, EventArgs.Empty);
+            Assert.IsFalse(File.Exists(Path.Combine(to, "g.txt")));
         }
 
         [Test]
@@ -68,6 +78,30 @@ namespace gsr2.Tests
 
             Assert.AreEqual(panel.Width - 37, Get<Button>(form, "NextBtn").Left);
             Assert.AreEqual(sliderWidth + 100, Get<TrackBar>(form, "trackBar1").Width);
+        }
+
+        [Test]
+        public void WithTheServiceRunningButItsPipeSilentTheSliderStaysOff()
+        {
+            // A process by the service's name with no pipe behind it: the program waits out its
+            // 60-second connect and gets an empty reply.
+            string service = Path.Combine(root, "RPMDaemon");
+            File.Copy("/bin/sleep", service);
+            using (Process running = Process.Start(service, "300"))
+            {
+                try
+                {
+                    StartForm();
+                }
+                finally
+                {
+                    running.Kill();
+                }
+            }
+
+            Assert.IsFalse(Get<TrackBar>(form, "trackBar1").Enabled);
+            Assert.AreEqual("Now", Get<Label>(form, "labDate").Text);
+            Assert.IsNotNull(Child(Tree.Nodes[0], "/."));
         }
 
         [Test]

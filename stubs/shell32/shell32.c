@@ -5,7 +5,6 @@
 #include <string.h>
 #include <sys/stat.h>
 
-#define SHGFI_ICON 0x100
 #define SHGFI_SYSICONINDEX 0x4000
 
 /* Indexes in the system image list: drives use 8 (gsr2 sets that itself). */
@@ -27,23 +26,19 @@ void *SHGetFileInfo(const char *pszPath, uint32_t dwFileAttributes, SHFILEINFO *
 {
     (void)dwFileAttributes;
     (void)cbFileInfo;
-    if (uFlags & SHGFI_SYSICONINDEX)
-        return &system_image_list;
-    if (uFlags & SHGFI_ICON) {
-        /* "" stands for a folder; paths come with backslashes. */
-        struct stat st;
-        int folder = pszPath[0] == '\0';
-        if (!folder) {
-            char *path = strdup(pszPath);
-            for (char *c = path; *c; c++)
-                if (*c == '\\')
-                    *c = '/';
-            folder = stat(path, &st) == 0 && S_ISDIR(st.st_mode);
-            free(path);
-        }
-        psfi->hIcon = NULL;
-        psfi->iIcon = folder ? FOLDER_ICON : FILE_ICON;
-        return (void *)1;
+    if (!(uFlags & SHGFI_SYSICONINDEX))
+        return NULL;
+    /* "" stands for a folder; paths come with backslashes. */
+    struct stat st;
+    int folder = pszPath[0] == '\0';
+    if (!folder) {
+        char *path = strdup(pszPath);
+        for (char *c = path; *c; c++)
+            if (*c == '\\')
+                *c = '/';
+        folder = stat(path, &st) == 0 && S_ISDIR(st.st_mode);
+        free(path);
     }
-    return NULL;
+    psfi->iIcon = folder ? FOLDER_ICON : FILE_ICON;
+    return &system_image_list;
 }
