@@ -989,6 +989,8 @@ namespace gsr2
             {
                 if (trackBar1.Value != preValue)
                 {
+                    // preValue is the position the next change is compared with. t1 and t2 set it
+                    // once they succeed, so a failed unmount returns the slider to the old position.
                     if (trackBar1.Value == 0)
                     {
                         // Going back to 0 with nothing mounted only updates preValue.
@@ -997,14 +999,14 @@ namespace gsr2
                             t1.Enabled = true;
                             labDate.Text = strNow;
                         }
+                        else
+                            preValue = 0;
                     }
                     else
                     {
                         t2.Enabled = true;
                         labDate.Text = lstSSInfo[trackBar1.Value - 1].BackupTime;
                     }
-                    // preValue is the position the next change is compared with.
-                    preValue = trackBar1.Value;
                 }
             }
         }
@@ -1067,6 +1069,7 @@ namespace gsr2
         {
             Program.outLog.wrLog("trigger treeView1_DragDrop", false);
             bStartCount = false;
+            iCount = 0;
             dragNode = null;
             // DragOver selects the node under the cursor, so SelectedNode is the drop target here.
             // The root accepts nothing.
@@ -1969,6 +1972,10 @@ namespace gsr2
             int nSelImage = 0;
             Cursor = Cursors.WaitCursor;
             treeView1.Nodes.Clear();
+            // Each rebuild makes new watchers, so the last rebuild's go.
+            foreach (WatcherObj old in Program.WatchObj_List)
+                old.chgWatcher.Dispose();
+            Program.WatchObj_List.Clear();
 
             // Create a root node for My Computer.
             tn = new TreeNode("My Computer", 0, 0);
@@ -2114,7 +2121,7 @@ namespace gsr2
                         && (attr & FileAttributes.System) != FileAttributes.System)
                     {
                         TreeNode tn = new TreeNode(di.Name, 2, 2);
-                        addToNode.Nodes.Add((TreeNode)tn.Clone());
+                        addToNode.Nodes.Add(tn);
 
                         DirectoryInfo dtmp = new DirectoryInfo(pobe);
                         if (pobe.Substring(pobe.Length - 1) != "\\")
