@@ -175,7 +175,7 @@ namespace gsr2
 
         private string NewDir = null;
         private string Folder = null;
-        private const uint DEFAUTL = 0;
+        private const uint DEFAULT = 0;
         private const uint BUSY = 1;
 
         private const uint DELETE = 0;
@@ -193,7 +193,7 @@ namespace gsr2
         private delegate int Delg_GetTrackValue(int tVal);
         private delegate IntPtr Delg_GetHandle();
         private delegate void Delg_RefreshCurNode(string fullPath);
-        private delegate void Delg_SetCursoru(uint state);
+        private delegate void Delg_SetCursor(uint state);
         private delegate void Delg_SelectToFolder(string path);
         private delegate void Delg_SetDateLab(string text);
         #endregion
@@ -210,7 +210,7 @@ namespace gsr2
         #region event handler
         private void Form1_Load(object sender, EventArgs e)
         {
-            string @out = "";
+            string reply = "";
             // The notification pipe server starts first, on a background thread, so it never
             // blocks the form or keeps the process alive.
             new Thread(new ThreadStart(BandPipeServer)) { IsBackground = true }.Start();
@@ -233,11 +233,11 @@ namespace gsr2
                 else
                 {
                     #region get volumn
-                    @out = BCLSystemIOPipeClient("GETADRV\0");
+                    reply = BCLSystemIOPipeClient("GETADRV\0");
                     // The reply is a drive bitmask (see GetAllOfBkupVolm) as a plain decimal number.
                     // An empty reply, when the pipe was not ready in time, leaves the mask 0: no
                     // backups.
-                    int.TryParse(@out, out uHdMaskBit);
+                    int.TryParse(reply, out uHdMaskBit);
                     numofbkup = GetAllOfBkupVolm(uHdMaskBit);
                     #endregion
 
@@ -575,14 +575,14 @@ namespace gsr2
             // mounts the chosen one, loads its mount paths and selects the mount folder.
             string task = null;
             string rtn = null, rtn1 = null, strChildName = null;
-            int tok = 0, pringLenMinus1 = 0;
+            int tok = 0, entryStart = 0;
             int trackVal = 0;
             bool bUnmountFail = false;
             IntPtr Ctrl_hWnd = new IntPtr(0);
             disabCtrl del_Disableobj = new disabCtrl(delg_DisableCtrl);
             Delg_GetHandle del_GethWnd = new Delg_GetHandle(delg_GetHandle);
             Delg_GetTrackValue del_GetTrackVal = new Delg_GetTrackValue(delg_GetTrackBarVal);
-            Delg_SetCursoru del_ChangeCursor = new Delg_SetCursoru(delg_ChgCursor);
+            Delg_SetCursor del_ChangeCursor = new Delg_SetCursor(delg_ChgCursor);
 
             // Runs on a thread-pool thread, because this System.Timers.Timer has no
             // SynchronizingObject, so control access goes through Invoke.
@@ -645,11 +645,11 @@ namespace gsr2
 
                     // Each entry must be followed by a comma. So "D:\,E:\," gives two entries, and
                     // text after the last comma is dropped.
-                    while ((tok = rtn.IndexOf(',', pringLenMinus1)) != -1)
+                    while ((tok = rtn.IndexOf(',', entryStart)) != -1)
                     {
-                        strChildName = rtn.Substring(pringLenMinus1, tok - pringLenMinus1);
+                        strChildName = rtn.Substring(entryStart, tok - entryStart);
                         disklist.Add(strChildName);
-                        pringLenMinus1 = tok + 1;
+                        entryStart = tok + 1;
                     }
 
                     // change current path to the mount path and update record
@@ -665,7 +665,7 @@ namespace gsr2
             // back.
             EnableCloseButton(Ctrl_hWnd, true);
             this.Invoke(del_Disableobj, (object)false);
-            this.Invoke(del_ChangeCursor, DEFAUTL);
+            this.Invoke(del_ChangeCursor, DEFAULT);
         }
 
         private void t3_Timeup(object sender, EventArgs e)
@@ -894,7 +894,7 @@ namespace gsr2
         /// Computer\E:\Snap", while "E:\" and "E:\Snap" (no trailing backslash) both select the
         /// drive node. Deeper folders are not found, because GetSubDir loads only one level.
         /// </summary>
-        private void delg_selet_to_folder(string path)
+        private void delg_select_to_folder(string path)
         {
             int pos;
             string drive = null;
@@ -909,7 +909,7 @@ namespace gsr2
             node = GetNodeFromPath(treeView1.Nodes[0], "My Computer\\" + drive);
             if (node == null)
             {
-                Program.outLog.wrLog("delg_selet_to_folder(): miss Node", false);
+                Program.outLog.wrLog("delg_select_to_folder(): miss Node", false);
                 return;
             }
 
@@ -941,7 +941,7 @@ namespace gsr2
         // control function
         private void SelectToNode(string path)
         {
-            Delg_SelectToFolder del_SelectToFolder = new Delg_SelectToFolder(delg_selet_to_folder);
+            Delg_SelectToFolder del_SelectToFolder = new Delg_SelectToFolder(delg_select_to_folder);
             // Callable from any thread. Off the UI thread it marshals through a blocking Invoke.
             if (InvokeRequired)
             {
@@ -949,7 +949,7 @@ namespace gsr2
             }
             else
             {
-                delg_selet_to_folder(path);
+                delg_select_to_folder(path);
             }
         }
 
@@ -1791,16 +1791,16 @@ namespace gsr2
                 if (Program.FileChgQue.Count > 0)
                 {
                     _path = Program.FileChgQue.Dequeue();
-                    string die4least = null;
+                    string parentDir = null;
                     int pos = -1;
                     bool bLast = false;
 
                     pos = _path.LastIndexOf('\\');
                     if (pos != -1)
                     {
-                        die4least = _path.Substring(0, pos);
+                        parentDir = _path.Substring(0, pos);
                         if (Folder == null)
-                            Folder = die4least;
+                            Folder = parentDir;
                         if (Program.FileChgQue.Count == 1)
                             Thread.Sleep(1000);
                         if (Program.FileChgQue.Count == 0)
@@ -2115,20 +2115,20 @@ namespace gsr2
                         
                 foreach (DirectoryInfo di in dirs)
                 {
-                    string pobe = _path + di.Name;
-                    FileAttributes attr = File.GetAttributes(pobe);
+                    string subPath = _path + di.Name;
+                    FileAttributes attr = File.GetAttributes(subPath);
                     if ((attr & FileAttributes.Hidden) != FileAttributes.Hidden
                         && (attr & FileAttributes.System) != FileAttributes.System)
                     {
                         TreeNode tn = new TreeNode(di.Name, 2, 2);
                         addToNode.Nodes.Add(tn);
 
-                        DirectoryInfo dtmp = new DirectoryInfo(pobe);
-                        if (pobe.Substring(pobe.Length - 1) != "\\")
-                            pobe += "\\";
+                        DirectoryInfo dtmp = new DirectoryInfo(subPath);
+                        if (subPath.Substring(subPath.Length - 1) != "\\")
+                            subPath += "\\";
                         if (dtmp.Exists == true)
                         {
-                            mGetDirectories(dtmp.GetDirectories(), tn, pobe);
+                            mGetDirectories(dtmp.GetDirectories(), tn, subPath);
                         }
                     }
                 }
@@ -2364,7 +2364,7 @@ namespace gsr2
             NamedPipeServerStream pipeStream = null;
             try
             {
-                string @out;
+                string reply;
                 String remain1;
                 string pipHead = "BandNamedPipe";
 
@@ -2402,8 +2402,8 @@ namespace gsr2
                         }
 
                         // if function does not need response sent response anytime.
-                        @out = "Default response from server\0";                     
-                        Byte[] out1 = System.Text.Encoding.Unicode.GetBytes(@out);
+                        reply = "Default response from server\0";                     
+                        Byte[] out1 = System.Text.Encoding.Unicode.GetBytes(reply);
                         int writeLen1 = out1.Length;
                         pipeStream.Write(out1, 0, writeLen1);
                     } while (!pipeStream.IsMessageComplete);

@@ -73,7 +73,7 @@ namespace gsr2
             // The server's reply is taken as the mount folder. It is empty if the pipe call
             // failed.
             NewDir = BCLSystemIOPipeClient(MountCmd);
-            SetDir(@NewDir);
+            SetDir(NewDir);
         }
 
 

@@ -65,21 +65,21 @@ namespace gsr2.Tests
             // Expanded like a drive node under My Computer, so only "E:" is collapsed and reloaded.
             NodeFor(root).Expand();
 
-            Call(form, "delg_selet_to_folder", WinPath(root) + "\\E:\\Snap\\");
+            Call(form, "delg_select_to_folder", WinPath(root) + "\\E:\\Snap\\");
             Assert.AreEqual("Snap", Tree.SelectedNode.Text);
             Assert.AreEqual("E:", Tree.SelectedNode.Parent.Text);
 
-            Call(form, "delg_selet_to_folder", "X:\\");
+            Call(form, "delg_select_to_folder", "X:\\");
             Assert.AreSame(drive, Tree.SelectedNode);
             Tree.SelectedNode = Tree.Nodes[0];
-            Call(form, "delg_selet_to_folder", "X:\\Snap");
+            Call(form, "delg_select_to_folder", "X:\\Snap");
             Assert.AreSame(drive, Tree.SelectedNode);
 
             // No colon, no backslash after it, or a drive not in the tree: nothing is selected.
             Tree.SelectedNode = Tree.Nodes[0];
             foreach (string path in new[] { "Snap\\", "X:/Snap", "Q:\\" })
             {
-                Call(form, "delg_selet_to_folder", path);
+                Call(form, "delg_select_to_folder", path);
                 Assert.AreSame(Tree.Nodes[0], Tree.SelectedNode, path);
             }
         }
