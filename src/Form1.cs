@@ -537,7 +537,7 @@ namespace gsr2
             Cursor = Cursors.WaitCursor;
             t1.Enabled = false;
 
-            this.Invoke(del_Disableobj, (object)true);
+            this.Invoke(del_Disableobj, true);
             // if current path is snapshot folder, change path to my computer
             if (mountedSS.RootPath != null)
                 SelectToNode(mountedSS.RootPath);
@@ -550,7 +550,7 @@ namespace gsr2
                 // Only "0" counts as success; "2404" is the one failure code that is logged.
                 if (rtn1 != "0")
                 {
-                    this.Invoke(del_GetTrackVal, (object)preValue);
+                    this.Invoke(del_GetTrackVal, preValue);
                     if (rtn1 == "2404")
                         Program.outLog.wrLog("unmount fail id: " + mountedSS.SnapshotID, true);
                     bUnmountFail = true;
@@ -563,9 +563,9 @@ namespace gsr2
                 mountedSS.RootPath = null;
                 mountedSS.SnapshotID = null;
                 preValue = 0;
-                this.Invoke(del_GetTrackVal, (object)0);
+                this.Invoke(del_GetTrackVal, 0);
             }
-            this.Invoke(del_Disableobj, (object)false);
+            this.Invoke(del_Disableobj, false);
             Cursor = Cursors.Default;
         }
 
@@ -591,7 +591,7 @@ namespace gsr2
             // single deferred run.
             t2.Enabled = false;
 
-            this.Invoke(del_Disableobj, (object)true);
+            this.Invoke(del_Disableobj, true);
             // Handle is read on the UI thread. The close button is then greyed, so the window
             // cannot be closed while a mount or unmount is in progress.
             Ctrl_hWnd = (IntPtr)this.Invoke(del_GethWnd);
@@ -599,7 +599,7 @@ namespace gsr2
 
             // Passing -1 makes delg_GetTrackBarVal read the slider instead of setting it.
             trackVal = (int)Invoke(del_GetTrackVal, -1);
-            System.Threading.Thread.Sleep(500);
+            Thread.Sleep(500);
 
             // need unmount backup current volume first if last time has mounted disk
             if (mountedSS.SnapshotID != null)
@@ -610,7 +610,7 @@ namespace gsr2
                 // mounted.
                 if (rtn1 != "0")
                 {
-                    this.Invoke(del_GetTrackVal, (object)preValue);
+                    this.Invoke(del_GetTrackVal, preValue);
                     labDate.Text = lstSSInfo[preValue - 1].BackupTime;
                     bUnmountFail = true;
                 }
@@ -664,7 +664,7 @@ namespace gsr2
             // Runs on every path, including failures, so the close button and controls always come
             // back.
             EnableCloseButton(Ctrl_hWnd, true);
-            this.Invoke(del_Disableobj, (object)false);
+            this.Invoke(del_Disableobj, false);
             this.Invoke(del_ChangeCursor, DEFAULT);
         }
 
@@ -696,9 +696,8 @@ namespace gsr2
             #region Drive Change
             if ((Msgs)m.Msg == Msgs.WM_DEVICECHANGE)
             {
-                IntPtr ptr = (IntPtr)m.WParam;
                 // added a drive event
-                if (ptr.ToInt32() == (int)(DBT.DBT_DEVICEARRIVAL))
+                if (m.WParam.ToInt32() == (int)DBT.DBT_DEVICEARRIVAL)
                 {
                     // Every present drive is checked against the watcher list, so only drives
                     // without a watcher are added. A: is never added.
@@ -715,7 +714,7 @@ namespace gsr2
                         {
                             // DriveInfo.Name looks like "E:\"; Remove(2) leaves "E:", the form
                             // used by WatcherObj.Drive and the drive nodes.
-                            drive = di.Name.Remove(0x02);
+                            drive = di.Name.Remove(2);
                             if (drive == watchobj.Drive)
                             {
                                 bFound = true;
@@ -762,7 +761,7 @@ namespace gsr2
                 }
 
                 // removed drive event
-                if (m.WParam.ToInt32() == (int)(DBT.DBT_DEVICEREMOVECOMPLETE))
+                if (m.WParam.ToInt32() == (int)DBT.DBT_DEVICEREMOVECOMPLETE)
                 {
                     DriveInfo[] drives = DriveInfo.GetDrives();
                     // The scan restarts after each removal, so a node is never removed while the
@@ -1148,7 +1147,7 @@ namespace gsr2
                 string[] filesOrFolders = (string[])e.Data.GetData(DataFormats.FileDrop);
                 foreach (string fileORfolder in filesOrFolders)
                 {
-                    string fileName = System.IO.Path.GetFileName(fileORfolder);
+                    string fileName = Path.GetFileName(fileORfolder);
                     string dtn = tDir + fileName;
                     bool isDir = Directory.Exists(fileORfolder);
                     bool isFile = File.Exists(fileORfolder);
@@ -1323,7 +1322,7 @@ namespace gsr2
             if (destNode != null)
             {
                 copytoFolder = curPath + destNode.Text + "\\";
-                bool isDir = System.IO.Directory.Exists(copytoFolder);
+                bool isDir = Directory.Exists(copytoFolder);
                 if (!isDir)
                 {
                     return;
@@ -1388,9 +1387,7 @@ namespace gsr2
                 string tDir = dn.FullPath.Substring(12);
 
                 Cursor = Cursors.WaitCursor;
-                if (destNode != null)
-                    copytoFolder = copytoFolder;
-                else
+                if (destNode == null)
                     copytoFolder = curPath;
 
                 copytoFolder += dn.Text;
@@ -1488,7 +1485,7 @@ namespace gsr2
 
         public void FileCopy(string Src, string Dest, bool bOverWrite = true)
         {
-            FileInfo fileInfo = new System.IO.FileInfo(Src);
+            FileInfo fileInfo = new FileInfo(Src);
             fileInfo.CopyTo(Dest, bOverWrite);
         }
 
@@ -1954,12 +1951,12 @@ namespace gsr2
             // view.
             fhImgLst = SHGetFileInfo("", FILE_ATTRIBUTE_NORMAL, ref shfi,
                 (uint)Marshal.SizeOf(shfi), flags);
-            SendMessage( listView1.Handle, LVM_SETIMAGELIST, ( uint ) LVSIL_SMALL, fhImgLst );
+            SendMessage( listView1.Handle, LVM_SETIMAGELIST, LVSIL_SMALL, fhImgLst );
 
             flags = SHGFI_SYSICONINDEX;
             fhImgLst = SHGetFileInfo("", FILE_ATTRIBUTE_NORMAL, ref shfi,
                 (uint)Marshal.SizeOf(shfi), flags);
-            SendMessage( listView1.Handle, LVM_SETIMAGELIST, ( uint ) LVSIL_NORMAL, fhImgLst );
+            SendMessage( listView1.Handle, LVM_SETIMAGELIST, LVSIL_NORMAL, fhImgLst );
             return true;
         }
         #endregion
@@ -2271,7 +2268,7 @@ namespace gsr2
                     }
 
                     // add files to list view
-                    string[] Files = System.IO.Directory.GetFiles(NodePath);
+                    string[] Files = Directory.GetFiles(NodePath);
 
                     foreach (string fname in Files)
                     {
@@ -2282,7 +2279,7 @@ namespace gsr2
                         if ((attr & FileAttributes.Hidden) != FileAttributes.Hidden
                          && (attr & FileAttributes.System) != FileAttributes.System)
                         {
-                            FileInfo fi = new System.IO.FileInfo(fname);
+                            FileInfo fi = new FileInfo(fname);
                             lSize = fi.Length;
                             DateTime cDate = fi.CreationTime;
                             DateTime mDate = fi.LastWriteTime;
@@ -2312,7 +2309,7 @@ namespace gsr2
             string sRet = "";
 
             // Uses the current culture's short date and short time patterns.
-            sRet = dtDate.ToShortDateString().ToString() + " " + dtDate.ToShortTimeString().ToString();
+            sRet = dtDate.ToShortDateString() + " " + dtDate.ToShortTimeString();
             return sRet;
         }
 
@@ -2354,7 +2351,7 @@ namespace gsr2
                 (uint)Marshal.SizeOf(shfi), flags);
             // Only iIcon, the index into the system image list, is used. SHGFI_SYSICONINDEX gives
             // it without making an icon handle that would have to be destroyed.
-            return (int)shfi.iIcon;
+            return shfi.iIcon;
         }
         #endregion
 
@@ -2375,7 +2372,7 @@ namespace gsr2
                 // keeps each client write as one message, which the IsMessageComplete loop below
                 // relies on.
                 pipeStream = new NamedPipeServerStream(pipHead, PipeDirection.InOut, -1, PipeTransmissionMode.Message,
-                        PipeOptions.None, BUFFER_SIZE, BUFFER_SIZE, ps, System.IO.HandleInheritability.None);
+                        PipeOptions.None, BUFFER_SIZE, BUFFER_SIZE, ps, HandleInheritability.None);
                 // One client is served at a time. Every request message gets the same fixed reply,
                 // then the pipe is disconnected and the loop waits for the next client. Any
                 // exception ends the loop and closes the pipe for good.
@@ -2391,8 +2388,8 @@ namespace gsr2
                         // The 8192-byte buffer is new and zeroed for every read. Decoding it as
                         // UTF-16 and cutting at the first NUL char therefore leaves just the
                         // message text, at most 4096 chars.
-                        remain1 = System.Text.Encoding.Unicode.GetString(in1);
-                        int indexOfZero1 = remain1.IndexOf((char)0x0); remain1 = remain1.Remove(indexOfZero1);
+                        remain1 = Encoding.Unicode.GetString(in1);
+                        int indexOfZero1 = remain1.IndexOf('\0'); remain1 = remain1.Remove(indexOfZero1);
 
                         // check process request does need response
                         if (remain1 == "DEVCHG")
@@ -2403,7 +2400,7 @@ namespace gsr2
 
                         // if function does not need response sent response anytime.
                         reply = "Default response from server\0";                     
-                        Byte[] out1 = System.Text.Encoding.Unicode.GetBytes(reply);
+                        Byte[] out1 = Encoding.Unicode.GetBytes(reply);
                         int writeLen1 = out1.Length;
                         pipeStream.Write(out1, 0, writeLen1);
                     } while (!pipeStream.IsMessageComplete);
@@ -2413,7 +2410,7 @@ namespace gsr2
             }
             catch (System.Exception e)
             {
-                System.Console.WriteLine("The server throws the error: {0}", e.Message);
+                Console.WriteLine("The server throws the error: {0}", e.Message);
             }
             finally
             {
@@ -2447,7 +2444,7 @@ namespace gsr2
                 Byte[] inStream = new Byte[BUFFER_SIZE];
 
                 // Send BackupTarget to NamedPipeServer
-                Byte[] outStream = System.Text.Encoding.Unicode.GetBytes(strCmd);
+                Byte[] outStream = Encoding.Unicode.GetBytes(strCmd);
                 Int32 bufferLen = outStream.Length;
                 if (pipeStream.CanWrite == true)
                 {
@@ -2462,9 +2459,9 @@ namespace gsr2
                     if (pipeStream.CanRead == true)
                     {
                         pipeStream.Read(inStream, 0, readLen);
-                        remain = System.Text.Encoding.Unicode.GetString(inStream);
+                        remain = Encoding.Unicode.GetString(inStream);
                         // The reply text is cut at its first NUL char.
-                        int indexOfZero = remain.IndexOf((char)0x0); remain = remain.Remove(indexOfZero);
+                        int indexOfZero = remain.IndexOf('\0'); remain = remain.Remove(indexOfZero);
                     }
                 } while (!pipeStream.IsMessageComplete);
             }
@@ -2584,7 +2581,6 @@ namespace gsr2
                         {
                             SNAPSHOTINFO ssInfo = new SNAPSHOTINFO();
                             ssInfo.BackupTime = resp.Substring(t, tok - t);
-                            ssInfo.dtBkupTime = new DateTime();
                             // Convert.ToDateTime parses with the current culture, so the time text
                             // must match it. The sort below orders by this parsed value.
                             ssInfo.dtBkupTime = Convert.ToDateTime(ssInfo.BackupTime);
@@ -2667,7 +2663,7 @@ namespace gsr2
             IntPtr hMenu;
             hMenu = GetSystemMenu(hWnd, false);
             // Greying SC_CLOSE in the system menu also disables the title-bar close button.
-            EnableMenuItem(hMenu, SC_CLOSE, (uint)(bEnabled ? MF_ENABLED : MF_GRAYED));
+            EnableMenuItem(hMenu, SC_CLOSE, bEnabled ? MF_ENABLED : MF_GRAYED);
 
         }
 
