@@ -7,10 +7,11 @@ using gsr2.Win32;
 namespace gsr2.Tests
 {
     /// <summary>
-    /// One test for each job that runs here, through Form1's own handlers.
+    /// Start, browsing, deleting, dropping, watcher events, drive removal and the log, through Form1's
+    /// own handlers.
     /// </summary>
     [TestFixture]
-    public class JobTests : FormTestBase
+    public class BrowseAndFileTests : FormTestBase
     {
         [Test]
         public void StartShowsMyComputerWithThisMachinesDrive()
